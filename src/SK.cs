@@ -1,0 +1,4 @@
+public static class SK
+{
+    public const string StarterSalePackDone = "StarterSalePackDone";
+}

@@ -1,0 +1,8 @@
+public enum Windows
+{
+    SendError,
+    ConcursSendRecord,
+    CheckWeb,
+    ConfirmSignUp,
+    Loading
+}
