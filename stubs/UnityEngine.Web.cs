@@ -1,7 +1,36 @@
 // Stand-in for the Unity engine's web requests, events and UI (see UnityEngine.cs).
 using System;
+using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+    public class AsyncOperation
+    {
+        internal Task task;
+        internal static readonly HttpClient http = new();
+    }
+
+    public class WWWForm
+    {
+        internal readonly List<KeyValuePair<string, string>> fields = new();
+        public void AddField(string fieldName, string value) => fields.Add(new(fieldName, value));
+    }
+
+    // A real HTTP GET; a coroutine that yields it resumes when it is done.
+    public class WWW : AsyncOperation
+    {
+        public string text, error;
+        public WWW(string url) { task = Task.Run(() => Get(url)); }
+
+        async Task Get(string url)
+        {
+            try { text = await http.GetStringAsync(url); }
+            catch (Exception e) { error = e.Message; }
+        }
+    }
+}
 
 namespace UnityEngine.Networking
 {

@@ -4,11 +4,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
 using System.Net.NetworkInformation;
 using System.Reflection;
 using System.Text.Json;
-using System.Threading.Tasks;
 
 namespace UnityEngine;
 
@@ -161,12 +159,6 @@ public class WaitForSeconds
     public WaitForSeconds(float seconds) { this.seconds = seconds; }
 }
 
-public class AsyncOperation
-{
-    internal Task task;
-    internal static readonly HttpClient http = new();
-}
-
 public class Transform : Component { public Vector3 position; }
 
 public struct Vector2
@@ -241,23 +233,4 @@ public static class Application
     public static NetworkReachability internetReachability =>
         NetworkInterface.GetAllNetworkInterfaces().Any(n => n.OperationalStatus == OperationalStatus.Up && n.NetworkInterfaceType != NetworkInterfaceType.Loopback)
             ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
-}
-
-public class WWWForm
-{
-    internal readonly List<KeyValuePair<string, string>> fields = new();
-    public void AddField(string fieldName, string value) => fields.Add(new(fieldName, value));
-}
-
-// A real HTTP GET; a coroutine that yields it resumes when it is done.
-public class WWW : AsyncOperation
-{
-    public string text, error;
-    public WWW(string url) { task = Task.Run(() => Get(url)); }
-
-    async Task Get(string url)
-    {
-        try { text = await http.GetStringAsync(url); }
-        catch (Exception e) { error = e.Message; }
-    }
 }
