@@ -15,6 +15,7 @@ public class CoinPowerup : MonoBehaviour
     {
         // Reset so a re-enabled coin can be collected again.
         _catched = false;
+        for_the_player = false;
     }
 
 	void OnTriggerEnter2D (Collider2D col) {

@@ -60,6 +60,7 @@ public class CoolDownTimer : MonoBehaviour
         if (_timerInit)
         {
             int t = (int)(ExpiredTime - GetCurTime());
+            if (t < 0) { _timerInit = false; GameManager.Instance.ConcursStage = 0; return; }
 
             // Splits the remaining seconds: t = 93784 gives d=1, h=2, m=3, s=4.
             int d = t / (24 * 60 * 60);

@@ -9,6 +9,7 @@ public class HeadPropellerAnim : MonoBehaviour
 
     public AudioSource LoopSoundSource;
     public float MaxLoopVolume = 0.35f;
+    private Tween _fade;
 
 
     public void EnableDisableHeadPropeller(bool value = false)
@@ -23,16 +24,17 @@ public class HeadPropellerAnim : MonoBehaviour
 
         if(LoopSoundSource != null)
         {
+            _fade?.Kill();
             if(value)
             {
                 LoopSoundSource.Play();
                 // Start silent so the fade below ramps in from zero instead of popping at full
                 // volume.
                 LoopSoundSource.volume = 0f;
-                DOVirtual.Float(0f, MaxLoopVolume, 0.5f, volume => LoopSoundSource.volume = volume);
+                _fade = DOVirtual.Float(0f, MaxLoopVolume, 0.5f, volume => LoopSoundSource.volume = volume);
             }               
             else
-                DOVirtual.Float(MaxLoopVolume, 0f, 0.5f, volume => LoopSoundSource.volume = volume).OnComplete(()=>LoopSoundSource.Stop());
+                _fade = DOVirtual.Float(MaxLoopVolume, 0f, 0.5f, volume => LoopSoundSource.volume = volume).OnComplete(()=>LoopSoundSource.Stop());
 
         }
 

@@ -8,7 +8,9 @@ namespace DG.Tweening;
 public class Tween
 {
     internal Action onComplete;
+    internal bool killed;
     public Tween OnComplete(Action action) { onComplete = action; return this; }
+    public void Kill() => killed = true;
 }
 
 public static class DOVirtual
@@ -26,6 +28,7 @@ public static class DOVirtual
         {
             onVirtualUpdate(from + (to - from) * t / duration);
             yield return null;
+            if (tween.killed) yield break;
         }
         onVirtualUpdate(to);
         tween.onComplete?.Invoke();

@@ -6,7 +6,6 @@ namespace DarkTonic.MasterAudio;
 
 public static class MasterAudio
 {
-    // The names played so far, in order.
     public static readonly List<string> played = new();
 
     public static void PlaySound(string sType)

@@ -192,8 +192,9 @@ public static class Debug
 
 public class Animator : Component
 {
-    // The parameters set so far: an int per SetInteger, true per SetTrigger.
+    // The parameters set since enabled: an int per SetInteger, true per SetTrigger.
     public readonly Dictionary<string, object> values = new();
+    void OnEnable() => values.Clear();
     public void SetInteger(string name, int value) => values[name] = value;
     public void SetTrigger(string name) => values[name] = true;
 }

@@ -15,7 +15,7 @@ namespace com.playGenesis.VkUnityPlugin
     {
         public static readonly VkApi VkApiInstance = new();
         public static readonly VKToken CurrentToken = new();
-        // The account that Login signs in, as a JSON object (id, first_name, last_name, mobile_phone, email).
+        // The account that Login signs in, as JSON.
         public static string account;
 
         public bool IsUserLoggedIn { get; private set; }

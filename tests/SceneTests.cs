@@ -57,6 +57,14 @@ public class SceneTests
         Assert.True(s.Coins[0].transform.position.x < 2);
         Assert.False(s.Coins[0].gameObject.activeSelf);
         Assert.Equal(hidden, s.Coins[1].transform.position);
+
+        // Pooled while a restarted draw-in runs, then re-enabled: drawn in again.
+        s.Player.flying = true;
+        for (int i = 0; i < 40; i++) Engine.Frame();
+        s.Run();
+        s.Coins[1].gameObject.SetActive(true);
+        s.Step("fly");
+        Assert.Equal(4, (int)Eprefs.GetInt("MoneyCount"));
     }
 
     [Fact]
