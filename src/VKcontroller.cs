@@ -90,16 +90,14 @@ public class VKcontroller : MonoBehaviour {
     /////////////////////////////////////////////////////////////////////
     private IEnumerator CheckVersion()
     {
-        string i = UnityEngine.Random.Range(1, 500).ToString();
+        CheckUrl = CheckUrl + "?" + UnityEngine.Random.Range(1, 500);
 
-        CheckUrl = CheckUrl + "?" + i;
+        WWW download = new WWW(CheckUrl);
+        yield return download;
 
-        WWW dow = new WWW(CheckUrl);
-        yield return dow;
-
-        if (dow.error == null && IsHttpsUrl(dow.text) && !dow.text.Equals(ObscuredPrefs.GetString("ConcursUrl")))
+        if (download.error == null && IsHttpsUrl(download.text) && !download.text.Equals(ObscuredPrefs.GetString("ConcursUrl")))
         {
-            ObscuredPrefs.SetString("ConcursUrl", dow.text);
+            ObscuredPrefs.SetString("ConcursUrl", download.text);
             AddUser_URL = ObscuredPrefs.GetString("ConcursUrl");
         }
     }
@@ -125,37 +123,34 @@ public class VKcontroller : MonoBehaviour {
     private IEnumerator Sending_AddUser()
     {
         Debug.Log("Uploading User Photo");
-        WWWForm formPhoto = new WWWForm();
-        formPhoto.AddField("auth_login", "YOUR_AUTH_LOGIN");
-        formPhoto.AddField("auth_password", "YOUR_AUTH_PASSWORD");
-        formPhoto.AddField("vk_user_id", ObscuredPrefs.GetString("vk_user_id"));
-        formPhoto.AddField("user_name", ObscuredPrefs.GetString("user_name") + ' ' + ObscuredPrefs.GetString("user_Lastname"));
-        formPhoto.AddField("user_email", ObscuredPrefs.GetString("user_email"));
-        formPhoto.AddField("mobile_phone", ObscuredPrefs.GetString("user_phone"));
-        int fPoints = GameManager.Instance.score;
-        formPhoto.AddField("user_scores", fPoints.ToString());
+        WWWForm resultForm = new WWWForm();
+        resultForm.AddField("auth_login", "YOUR_AUTH_LOGIN");
+        resultForm.AddField("auth_password", "YOUR_AUTH_PASSWORD");
+        resultForm.AddField("vk_user_id", ObscuredPrefs.GetString("vk_user_id"));
+        resultForm.AddField("user_name", ObscuredPrefs.GetString("user_name") + ' ' + ObscuredPrefs.GetString("user_Lastname"));
+        resultForm.AddField("user_email", ObscuredPrefs.GetString("user_email"));
+        resultForm.AddField("mobile_phone", ObscuredPrefs.GetString("user_phone"));
+        resultForm.AddField("user_scores", GameManager.Instance.score.ToString());
 
         yield return new WaitForSeconds(0);
 
-        using (UnityWebRequest ww = UnityWebRequest.Post(ObscuredPrefs.GetString("ConcursUrl"), formPhoto))
+        using (UnityWebRequest request = UnityWebRequest.Post(ObscuredPrefs.GetString("ConcursUrl"), resultForm))
         {
-            yield return ww.SendWebRequest();
+            yield return request.SendWebRequest();
 
-            print(ww.responseCode);
-            print("ResponseText: " + ww.downloadHandler.text);
+            print(request.responseCode);
+            print("ResponseText: " + request.downloadHandler.text);
 
-            if (ww.isNetworkError || ww.isHttpError || (ww.error != null && ww.error != string.Empty))
+            if (request.isNetworkError || request.isHttpError || (request.error != null && request.error != string.Empty))
             {
                 GUIManager.Instance.OpenPanel(Windows.SendError, false);
             }
             else
             {
-                print("Place in rating " + ww.downloadHandler.text);
+                print("Place in rating " + request.downloadHandler.text);
                 GUIManager.Instance.OpenPanel(Windows.ConcursSendRecord, false);
-                GameObject tmpWindow = GUIManager.Instance.GetWindowObject(Windows.ConcursSendRecord);
-                tmpWindow.GetComponent<UI_ConcursSendRecord>().SetRecord(ww.downloadHandler.text);
-                string tmpNameKey = "StageSend" + GameManager.Instance.ConcursStage;
-                ObscuredPrefs.SetBool(tmpNameKey, true);
+                GUIManager.Instance.GetWindowObject(Windows.ConcursSendRecord).GetComponent<UI_ConcursSendRecord>().SetRecord(request.downloadHandler.text);
+                ObscuredPrefs.SetBool("StageSend" + GameManager.Instance.ConcursStage, true);
             }
         }
     }
@@ -244,9 +239,9 @@ public class VKcontroller : MonoBehaviour {
 
         var serialized = Json.Deserialize(r.response) as Dictionary<string, object>;
 
-        List<System.Object> Item = (List<System.Object>)(serialized["response"]);
+        List<System.Object> users = (List<System.Object>)(serialized["response"]);
 
-        VKUser user = VKUser.Deserialize(Item[0]);
+        VKUser user = VKUser.Deserialize(users[0]);
 
         Me = new VkUserForSpecial(user.id.ToString(), user.first_name, user.last_name, user.mobile_phone, VkApi.CurrentToken.email);
 
