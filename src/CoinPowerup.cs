@@ -48,7 +48,7 @@ public class CoinPowerup : MonoBehaviour
             return;
 
 		if (!for_the_player) {
-			if (GameManager._instance.player != null && GameManager._instance.player.flying)
+			if (GameManager.Instance.player != null && GameManager.Instance.player.flying)
 			{
                 StartCoroutine ("ConnectToPlayer");
 			}
@@ -62,9 +62,9 @@ public class CoinPowerup : MonoBehaviour
     {
 		for_the_player = true;
 
-		if (GameManager._instance.player != null)
+		if (GameManager.Instance.player != null)
 		{
-            player = GameManager._instance.player.gameObject;
+            player = GameManager.Instance.player.gameObject;
 		}
 
 		// About 100 steps of 0.01 s. Each step moves the coin a fraction i of the remaining gap,

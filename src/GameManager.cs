@@ -3,8 +3,7 @@ using UnityEngine;
 
 public class GameManager : MonoBehaviour
 {
-    public static GameManager _instance;
-    public static GameManager Instance { get { return _instance; } }
+    public static GameManager Instance;
 
     public Player player;
     public UI_Ingame ingamePanel;
@@ -16,7 +15,7 @@ public class GameManager : MonoBehaviour
 
     private void Awake()
     {
-        _instance = this;
+        Instance = this;
     }
 
     public void CoinUp()

@@ -16,7 +16,7 @@ public class SpringScript : MonoBehaviour
             {
                 Anim.SetTrigger("spring");
 
-                GameManager._instance.player.jump(2.2f,0);
+                GameManager.Instance.player.jump(2.2f,0);
 
 
                 MasterAudio.PlaySound("prugina");
